@@ -23,7 +23,7 @@ public class BinaryImageTests
     {
         string page = Encoding.UTF8.GetString(Get(path));
         string img = Regex.Match(page, "<img [^>]*id=\"" + id + "_image\"[^>]*>").Value;
-        return Regex.Match(img, " " + attribute + "=\"([^\"]*)\"", RegexOptions.IgnoreCase).Groups[1].Value;
+        return WebUtility.HtmlDecode(Regex.Match(img, " " + attribute + "=\"([^\"]*)\"", RegexOptions.IgnoreCase).Groups[1].Value);
     }
 
     static byte[] Sample(string name)
@@ -36,6 +36,10 @@ public class BinaryImageTests
     {
         string src = Image("/Default.aspx", "FromBytes", "src");
         Assert.Equal("/Default.aspx?BinaryImage=FromBytes", src);
+        Assert.Equal(Sample("example/sample.png"), Get(src));
+        // Extra path info comes back decoded and stays inside the attribute.
+        src = Image("/Default.aspx/a%22b", "FromBytes", "src");
+        Assert.Equal("/Default.aspx/a\"b?BinaryImage=FromBytes", src);
         Assert.Equal(Sample("example/sample.png"), Get(src));
     }
 

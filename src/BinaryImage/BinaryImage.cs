@@ -166,7 +166,7 @@ namespace myControls
             writer.WriteAttribute("border", "0");
             if (!this.IsNothing)
             {
-                writer.WriteAttribute("src", this.ImageUrl);
+                writer.WriteAttribute("src", this.ImageUrl, true);
                 writer.WriteAttribute("Title", this.ToolTip);
             }
             else
