@@ -55,7 +55,7 @@ public class BinaryImageTests
         string src = Image("/Default.aspx", "Empty", "src");
         Assert.StartsWith("/WebResource.axd?", src);
         MemoryStream embedded = new MemoryStream();
-        typeof(BinaryImage).Assembly.GetManifestResourceStream("myControls.WeblRes.BinaryImage_Erro.png").CopyTo(embedded);
+        typeof(BinaryImage).Assembly.GetManifestResourceStream("myControls.WebRes.BinaryImage_Error.png").CopyTo(embedded);
         Assert.Equal(embedded.ToArray(), Get(src));
         Assert.Equal("控件未曾初始化", Image("/Default.aspx", "Empty", "title"));
         // Asking for the empty control's picture gets the page, whose links replace that BinaryImage value.

@@ -171,7 +171,7 @@ namespace myControls
             }
             else
             {
-                writer.WriteAttribute("src", this.Page.ClientScript.GetWebResourceUrl(typeof(BinaryImage), "myControls.WeblRes.BinaryImage_Erro.png"));
+                writer.WriteAttribute("src", this.Page.ClientScript.GetWebResourceUrl(typeof(BinaryImage), "myControls.WebRes.BinaryImage_Error.png"));
                 writer.WriteAttribute("Title", "控件未曾初始化");
             }
             writer.WriteAttribute("id", this.ClientID + "_image");

@@ -17,7 +17,7 @@ namespace myControls
         public override string GetDesignTimeHtml()
         {
             BinaryImage binaryImg = (BinaryImage)this.Component;
-            string binaryText = binaryImg.Page.ClientScript.GetWebResourceUrl(typeof(BinaryImage), "myControls.WeblRes.BinaryImage_Desgin.png");
+            string binaryText = binaryImg.Page.ClientScript.GetWebResourceUrl(typeof(BinaryImage), "myControls.WebRes.BinaryImage_Design.png");
            
             string width = (binaryImg.Width.IsEmpty ? string.Empty : string.Format(" Width='{0}' ", binaryImg.Width.ToString()));
             string height = (binaryImg.Height.IsEmpty ? string.Empty : string.Format(" Height='{0}' ", binaryImg.Height.ToString()));

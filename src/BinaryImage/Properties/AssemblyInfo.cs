@@ -1,4 +1,4 @@
 using System.Web.UI;
 
-[assembly: WebResource("myControls.WeblRes.BinaryImage_Erro.png", "image/png")]
-[assembly: WebResource("myControls.WeblRes.BinaryImage_Desgin.png", "image/png")]
+[assembly: WebResource("myControls.WebRes.BinaryImage_Error.png", "image/png")]
+[assembly: WebResource("myControls.WebRes.BinaryImage_Design.png", "image/png")]
