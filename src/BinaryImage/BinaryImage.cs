@@ -59,7 +59,7 @@ namespace myControls
         }
 
         /// <summary>
-        /// 获取或设置值，该值指示要为 myBinaryImage 显示的文本图片的 URL
+        /// 获取或设置值，该值指示要为 BinaryImage 显示的文本图片的 URL
         /// </summary>
         [DefaultValue("")]
         [Editor(typeof(ImageUrlEditor), typeof(UITypeEditor))]
@@ -68,8 +68,8 @@ namespace myControls
         {
             get
             {
-                object obj1 = this.ViewState["FixImageSrc"];
-                return ((obj1 == null) ? string.Empty : obj1.ToString());
+                object saved = this.ViewState["FixImageSrc"];
+                return ((saved == null) ? string.Empty : saved.ToString());
             }
             set
             {
@@ -89,10 +89,10 @@ namespace myControls
         {
             get
             {
-                object obj1 = this.ViewState["ImageAlign"];
-                if (obj1 != null)
+                object saved = this.ViewState["ImageAlign"];
+                if (saved != null)
                 {
-                    return (ImageAlign)obj1;
+                    return (ImageAlign)saved;
                 }
 
                 return ImageAlign.NotSet;
@@ -251,23 +251,23 @@ namespace myControls
 
         private string BuildUrlString(NameValueCollection col)
         {
-            string rawUrl = this.Page.Request.Path;
+            string path = this.Page.Request.Path;
             NameValueCollection queryString = this.Page.Request.QueryString;
             if ((queryString == null) || (queryString.Count <= 0))
             {
-                string arg = "";
+                string query = "";
                 for (int i = 0; i < col.Count; i++)
                 {
-                    arg = arg + "&" + col.Keys[i] + "=" + col[i];
+                    query = query + "&" + col.Keys[i] + "=" + col[i];
                 }
-                return (rawUrl + "?" + arg.Substring(1));
+                return (path + "?" + query.Substring(1));
             }
             NameValueCollection destination = new NameValueCollection(queryString);
             string[] allKeys = destination.AllKeys;
-            for (int index1 = 0; index1 < allKeys.Length; index1++)
+            for (int i = 0; i < allKeys.Length; i++)
             {
-                if (allKeys[index1] != null)
-                    allKeys[index1] = allKeys[index1].ToLower();
+                if (allKeys[i] != null)
+                    allKeys[i] = allKeys[i].ToLower();
             }
             for (int j = 0; j < col.Count; j++)
             {
@@ -284,7 +284,7 @@ namespace myControls
                 builder.Append("=");
                 builder.Append(HttpUtility.UrlEncode(destination[i]));
             }
-            return (rawUrl + "?" + builder.ToString().Substring(1));
+            return (path + "?" + builder.ToString().Substring(1));
         }
 
         /// <summary>
