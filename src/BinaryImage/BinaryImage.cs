@@ -83,7 +83,7 @@ namespace myControls
         /// 获取或设置对齐方式
         /// </summary>
         [Description("图片对齐方式")]
-        [DefaultValue(0)]
+        [DefaultValue(ImageAlign.NotSet)]
         [Category("Layout")]
         public virtual ImageAlign ImageAlign
         {
