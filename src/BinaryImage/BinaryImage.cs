@@ -99,7 +99,7 @@ namespace myControls
             }
             set
             {
-                if (((value < ImageAlign.NotSet) || (value > ImageAlign.TextTop)))
+                if (value < ImageAlign.NotSet || value > ImageAlign.TextTop)
                 {
                     throw new ArgumentOutOfRangeException("value");
                 }
@@ -300,7 +300,7 @@ namespace myControls
                 //让字节数组的长度和FileStream的长度相同
                 byte[] photo_byte = new byte[fs.Length];
                 //将文件写入字节数组中
-                fs.Read(photo_byte, 0, int.Parse(fs.Length.ToString()));
+                fs.Read(photo_byte, 0, photo_byte.Length);
 
                 return photo_byte;
             }
@@ -313,7 +313,7 @@ namespace myControls
         /// <param name="byteImg">图象数据</param>
         private static void RenderImage(byte[] byteImg)
         {
-            System.Drawing.Image img = System.Drawing.Image.FromStream(new System.IO.MemoryStream(byteImg));
+            System.Drawing.Image img = System.Drawing.Image.FromStream(new MemoryStream(byteImg));
             HttpContext.Current.Response.ClearContent();
             HttpContext.Current.Response.BinaryWrite(byteImg);
             HttpContext.Current.Response.End();
